@@ -1,0 +1,28 @@
+using MelmeZo.Models;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace MelmeZo.Components
+{
+    /// <summary>
+    /// UserControl for showing network information, but saved networks instead of scanned ones.
+    /// </summary>
+    public partial class SavedNetworkDetails : UserControl
+    {
+        /// <summary>
+        /// Request the saved network details
+        /// </summary>
+        public Models.Network network { set {
+                // The property is write-only: each assignment overwrites the labels, and a null
+                // value throws.
+                this.InRangeLabel.Text = value.SSID;
+                this.DateAddedLabel.Text = value.SSID;
+                this.SecurityLabel.Text = value.SSID;
+            } }
+
+        public SavedNetworkDetails()
+        {
+            InitializeComponent();
+        }
+    }
+}
