@@ -124,7 +124,7 @@ public partial class Connect : Window
     // Only an OK result starts the connection; cancel does nothing.
     if (dialogResponse.HasValue && dialogResponse.Value == true)
     {
-      var network = new Models.Network()
+      var network = new MelmeZo.Models.Network()
       {
         SSID = hiddenNetwork.NetworkName,
         Address = hiddenNetwork.Address,

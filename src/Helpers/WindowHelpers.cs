@@ -69,6 +69,21 @@ public static class WindowHelpers
     window.Top = top;
   }
 
+  /// <summary>
+  /// The name of the operating system as a person knows it, such as "Windows 11 (10.0.22631.0)".
+  /// </summary>
+  public static string FriendlyName(OperatingSystem os)
+  {
+    if (os.Platform != PlatformID.Win32NT)
+    {
+      return os.VersionString;
+    }
+
+    // Windows 11 kept the version number 10.0 and is told apart by its build, 22000 or later.
+    string name = os.Version.Build >= 22000 ? "Windows 11" : "Windows 10";
+    return name + " (" + os.Version + ")";
+  }
+
   public static void CloseAllWindows()
   {
     // Closing windows may change Application.Current.Windows while it is being iterated.

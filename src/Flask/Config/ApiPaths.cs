@@ -3,10 +3,14 @@ namespace MelmeZo.Flask.Config
     public class ApiPaths
     {
         /// <summary>
+        /// The device's address: the environment variable DRARIDEX_DEVICE, or the device's own.
+        /// </summary>
+        public static readonly string Device = Environment.GetEnvironmentVariable("DRARIDEX_DEVICE") ?? @"http://192.168.61.1";
+        /// <summary>
         /// Base address of the device's REST API. The relative paths below are appended to it.
         /// </summary>
-        public const string DeviceURI = @"http://192.168.61.1/api/v1";
-        public const string WebSocketURI = @"http://192.168.61.1/ws";
+        public static readonly string DeviceURI = Device + "/api/v1";
+        public static readonly string WebSocketURI = Device + "/ws";
         /// <summary>
         /// Login and Logout share one path, so they differ only by HTTP method.
         /// </summary>

@@ -1,4 +1,5 @@
 using MelmeZo.Config;
+using MelmeZo.Flask.Config;
 using MelmeZo.Events.EventArgs;
 using MelmeZo.Helpers;
 using MelmeZo.Models;
@@ -43,7 +44,7 @@ public partial class AuthenticationService : IAuthenticationService
          using (var httpClient = HttpClient.GetHttpClient())
 
          {
-            var client = new Client("http://192.168.61.1/api/v1", httpClient);
+            var client = new Client(ApiPaths.DeviceURI, httpClient);
             await Task.Run(async () => {
                deviceContextService.ActivatedState = ActivatedEnum.InProgress;
 
@@ -89,7 +90,7 @@ public partial class AuthenticationService : IAuthenticationService
          using (var httpClient = HttpClient.GetHttpClient())
          
          {
-            var client = new Client("http://192.168.61.1/api/v1", httpClient);
+            var client = new Client(ApiPaths.DeviceURI, httpClient);
             var userLogin = new Login() { Id = Guid.Parse(login), Password = password };
             Log.Information("Beginning username/password auth with user: " + userLogin.Id.ToString());
 
@@ -157,7 +158,7 @@ public partial class AuthenticationService : IAuthenticationService
       {
          using (var httpClient = HttpClient.GetHttpClient())
          {
-            var client = new Client("http://192.168.61.1/api/v1", httpClient);
+            var client = new Client(ApiPaths.DeviceURI, httpClient);
 
             Health? health = null;
 
@@ -249,7 +250,7 @@ public partial class AuthenticationService : IAuthenticationService
       {
          using (var httpClient = HttpClient.GetHttpClient())
          {
-            var client = new Client("http://192.168.61.1/api/v1", httpClient);
+            var client = new Client(ApiPaths.DeviceURI, httpClient);
 
             using (var credential = new Credential())
             {
@@ -298,7 +299,7 @@ public partial class AuthenticationService : IAuthenticationService
       {
          using (var httpClient = HttpClient.GetHttpClient())
          {
-            var client = new Client("http://192.168.61.1/api/v1", httpClient);
+            var client = new Client(ApiPaths.DeviceURI, httpClient);
 
             Log.Information("Attempting to retrieve current user...");
             var user = await client.SessionGETAsync();
@@ -334,7 +335,7 @@ public partial class AuthenticationService : IAuthenticationService
       {
          using (var httpClient = HttpClient.GetHttpClient())
          {
-            var client = new Client("http://192.168.61.1/api/v1", httpClient);
+            var client = new Client(ApiPaths.DeviceURI, httpClient);
             var currentUser = await GetCurrentUser();
 
             Log.Information("Attempting to retrieve list of users...");
@@ -377,13 +378,13 @@ public partial class AuthenticationService : IAuthenticationService
       
    }
 
-   public async Task<(bool IsSuccessful, License LicenseInfo)> GetDeviceLicense()
+   public async Task<(bool Result, License? License)> GetDeviceLicense()
    {
       try
       {
          using (var httpClient = HttpClient.GetHttpClient())
          {
-            var client = new Client("http://192.168.61.1/api/v1", httpClient);
+            var client = new Client(ApiPaths.DeviceURI, httpClient);
 
             Log.Information("Attempting to fetch device license information...");
             var license = await client.LicenseGETAsync();
@@ -392,7 +393,7 @@ public partial class AuthenticationService : IAuthenticationService
             {
                Details = new Dictionary<string, string>()
                {
-                  { "licensed", license.Licensed.ToString() },
+                  { "licensed", license.Licensed ? "true" : "false" },
                },
                Valid = license.Licensed,
                TrustedName = license.TrustedName,
@@ -425,6 +426,33 @@ public partial class AuthenticationService : IAuthenticationService
 
       
    }
+   public async Task<bool> DeleteLicense()
+   {
+      try
+      {
+         using (var httpClient = HttpClient.GetHttpClient())
+         {
+            var client = new Client(ApiPaths.DeviceURI, httpClient);
+
+            Log.Information("Attempting to delete device license...");
+            await client.LicenseDELETEAsync();
+            Log.Information("Successfully deleted device license.");
+         }
+
+         await GetDeviceLicense();
+         await CheckSetup();
+
+         deviceContextService.NotificationEvent.Notify(NotificationLevel.Application, "The license of your Draridex device has been deactivated.");
+         return true;
+      }
+      catch (ApiException e)
+      {
+         Log.Error("Deleting the device license has failed with the message: " + e.ToString());
+         deviceContextService.NotificationEvent.Notify(NotificationLevel.Application, "Failed to deactivate the license of your Draridex device.");
+         return false;
+      }
+   }
+
    public async Task RegisterUser(string username, string password, string nickname)
    {
 
@@ -433,7 +461,7 @@ public partial class AuthenticationService : IAuthenticationService
          using (var httpClient = HttpClient.GetHttpClient())
 
          {
-            var client = new Client("http://192.168.61.1/api/v1", httpClient);
+            var client = new Client(ApiPaths.DeviceURI, httpClient);
 
             var userCreation = new UserCreation()
             {
@@ -489,7 +517,7 @@ public partial class AuthenticationService : IAuthenticationService
       {
          using (var httpClient = HttpClient.GetHttpClient())
          {
-            var client = new Client("http://192.168.61.1/api/v1", httpClient);
+            var client = new Client(ApiPaths.DeviceURI, httpClient);
 
             Log.Information("Attempting to delete user: " + username);
 
@@ -513,7 +541,7 @@ public partial class AuthenticationService : IAuthenticationService
       {
          using (var httpClient = HttpClient.GetHttpClient())
          {
-            var client = new Client("http://192.168.61.1/api/v1", httpClient);
+            var client = new Client(ApiPaths.DeviceURI, httpClient);
             Log.Information("Attempting to automatically factory reset...");
             await client.PurgeDataAutomaticAsync();
             deviceContextService.NotificationEvent.Notify(NotificationLevel.Application, "Factory reset has succeeded. Please reboot your device.");
@@ -542,7 +570,7 @@ public partial class AuthenticationService : IAuthenticationService
       {
          using (var httpClient = HttpClient.GetHttpClient())
          {
-            var client = new Client("http://192.168.61.1/api/v1", httpClient);
+            var client = new Client(ApiPaths.DeviceURI, httpClient);
             Log.Information("Attempting to manually factory reset...");
             await client.PurgeDataManualAsync(new ManualPurgeRequest()
             {

@@ -1,4 +1,5 @@
 using MelmeZo.Config;
+using MelmeZo.Flask.Config;
 using MelmeZo.Events.EventArgs;
 using MelmeZo.Models;
 using MelmeZo.Services;
@@ -12,6 +13,8 @@ using Windows.Devices.Radios;
 
 namespace MelmeZo.Flask.Services
 {
+    using Models = MelmeZo.Models;
+
     /// <summary>
     /// Drives the device's Wi-Fi through its local HTTP API and keeps the shared device context
     /// (current network, saved networks, Wi-Fi status) in step with the results. The computer's own
@@ -78,7 +81,7 @@ namespace MelmeZo.Flask.Services
                     await DisconnectFromNetwork();
                 }
 
-                Client client = new Client("http://192.168.61.1/api/v1", httpClient);
+                Client client = new Client(ApiPaths.DeviceURI, httpClient);
                 if (!network.Known)
                 {
                     Log.Information("Connecting to a new network with SSID: " + network.SSID + "...");
@@ -172,7 +175,7 @@ namespace MelmeZo.Flask.Services
             try
             {
                 using var httpClient = HttpClient.GetHttpClient();
-                Client client = new Client("http://192.168.61.1/api/v1", httpClient);
+                Client client = new Client(ApiPaths.DeviceURI, httpClient);
                 await client.ConnectionDELETEAsync();
                 deviceContextService.CurrentNetwork = null;
                 Log.Information("Successfully disconnected");
@@ -242,7 +245,7 @@ namespace MelmeZo.Flask.Services
             {
                 using var httpClient = HttpClient.GetHttpClient();
                 Log.Information("Attempting to get current network...");
-                Client client = new Client("http://192.168.61.1/api/v1", httpClient);
+                Client client = new Client(ApiPaths.DeviceURI, httpClient);
                 Connection connection = await client.ConnectionGETAsync();
                 Log.Information("Successfully got current network with SSID: " + connection.Network.Ssid);
                 deviceContextService.CurrentNetwork = Models.Network.Map(connection);
@@ -264,7 +267,7 @@ namespace MelmeZo.Flask.Services
             try
             {
                 using var httpClient = HttpClient.GetHttpClient();
-                Client client = new Client("http://192.168.61.1/api/v1", httpClient);
+                Client client = new Client(ApiPaths.DeviceURI, httpClient);
                 Log.Information("Getting known networks in order to forget " + SSID);
                 var knownNetworks = await GetKnownNetworks();
                 // The first saved network with a matching SSID wins. An ID below zero is treated
@@ -298,7 +301,7 @@ namespace MelmeZo.Flask.Services
             try
             {
                 using var httpClient = HttpClient.GetHttpClient();
-                Client client = new Client("http://192.168.61.1/api/v1", httpClient);
+                Client client = new Client(ApiPaths.DeviceURI, httpClient);
                 Log.Information("Attempting to request list of known networks...");
                 var networks = await client.NetworksAllAsync();
                 // Saved networks are matched to scanned ones by SSID alone. A scanned entry gets
@@ -334,7 +337,7 @@ namespace MelmeZo.Flask.Services
             {
                 using var httpClient = HttpClient.GetHttpClient();
                 List<Models.Network> aps = new List<Models.Network>();
-                Client client = new Client("http://192.168.61.1/api/v1", httpClient);
+                Client client = new Client(ApiPaths.DeviceURI, httpClient);
                 deviceContextService.NetworkScanInProgress = true;
                 Log.Information("Attempting to request a network scan...");
                 await client.ActionsAsync(new DRARIDEXFlaskClient.Action { Action1 = "scan" });

@@ -1,4 +1,5 @@
 using MelmeZo.Config;
+using MelmeZo.Flask.Config;
 using MelmeZo.Events.EventArgs;
 using MelmeZo.Flask.Models;
 using MelmeZo.Flask.WebSocket;
@@ -12,6 +13,7 @@ using System.Net.WebSockets;
 using System.Security.Policy;
 using System.Text.Json;
 using System.Text.Json.Serialization;
+using Network = MelmeZo.Models.Network;
 
 namespace MelmeZo.Flask.Services
 {
@@ -44,7 +46,7 @@ namespace MelmeZo.Flask.Services
             {
                 // The session starts on HTTP long-polling and may upgrade to WebSocket once the
                 // handshake succeeds.
-                socketIO = new SocketIO("http://192.168.61.1", new SocketIOOptions
+                socketIO = new SocketIO(ApiPaths.Device, new SocketIOOptions
                 {
                     Transport = SocketIOClient.Transport.TransportProtocol.Polling,
                     AutoUpgrade = true,

@@ -1,5 +1,4 @@
 using MelmeZo.Config;
-using MelmeZo.Enlightenment;
 using MelmeZo.Events;
 using MelmeZo.Events.EventArgs;
 using MelmeZo.Models;

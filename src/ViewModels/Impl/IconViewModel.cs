@@ -122,7 +122,7 @@ namespace MelmeZo.ViewModels.Impl
                     {
                         draridexIcon.IconSource = this.bitmapImage;
                         draridexIcon.UpdateLayout();
-                    }, null);
+                    });
                 }
 
             }

@@ -55,8 +55,8 @@ public class NotificationViewModel : INotificationViewModel
 
     public void OnNotify(object sender, NotificationArgs args)
     {
-        // Only Normal-level notifications become toasts; every other level is dropped here.
-        if (args.NotificationLevel == NotificationLevelEnum.Normal)
+        // Only Application-level notifications become toasts; every other level is dropped here.
+        if (args.NotificationLevel == NotificationLevel.Application)
         {
             new ToastContentBuilder().AddText("Draridex").AddText(args.Message).SetToastDuration(ToastDuration.Short).SetBackgroundActivation().Show();
 

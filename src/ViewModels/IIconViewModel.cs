@@ -1,0 +1,8 @@
+namespace MelmeZo.ViewModels;
+
+/// <summary>
+/// Keeps the tray icon's image in step with the device state.
+/// </summary>
+public interface IIconViewModel
+{
+}

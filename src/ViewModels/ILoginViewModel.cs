@@ -1,0 +1,8 @@
+namespace MelmeZo.ViewModels;
+
+public interface ILoginViewModel
+{
+    string Login { get; set; }
+    string Password { get; set; }
+    void DoLogin();
+}

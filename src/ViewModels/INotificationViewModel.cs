@@ -1,0 +1,8 @@
+namespace MelmeZo.ViewModels;
+
+/// <summary>
+/// Turns device notifications into toasts.
+/// </summary>
+public interface INotificationViewModel
+{
+}
