@@ -5,17 +5,12 @@ namespace CredentialManagement
 {
     public enum CredentialType
     {
-        Generic = 1,
-        DomainPassword,
-        DomainCertificate,
-        DomainVisiblePassword
+        Generic
     }
 
     public enum PersistanceType
     {
-        Session = 1,
-        LocalComputer,
-        Enterprise
+        LocalComputer
     }
 
     public class Credential : IDisposable
@@ -36,7 +31,7 @@ namespace CredentialManagement
         public CredentialType Type { get; set; } = CredentialType.Generic;
         public string Username { get; set; } = string.Empty;
         public string Password { get; set; } = string.Empty;
-        public PersistanceType PersistanceType { get; set; } = PersistanceType.Session;
+        public PersistanceType PersistanceType { get; set; }
 
         private string FilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "CredentialManagement", Type + "-" + Target);
 

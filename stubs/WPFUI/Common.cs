@@ -11,7 +11,6 @@ namespace WPFUI.Common
     /// </summary>
     public enum SymbolRegular
     {
-        Empty,
         CheckmarkCircle24,
         Delete24,
         DismissCircle24,

@@ -59,15 +59,14 @@ public class ClientTests : IDisposable
     [Fact]
     public async Task ParsesTheAnswers()
     {
-        device.Answer = request => request.Path switch
+        device.Answer = request => (request.Method + " " + request.Path) switch
         {
-            "/api/v1/health" => new(200, """{"licensed":true}"""),
-            "/api/v1/license" => new(200, """{"licensed":true,"trusted_name":"DRX-0001","friendly_name":"Desk"}"""),
-            "/api/v1/license/email" => new(200),
-            "/api/v1/session" => new(200, """{"id":"6a0c7a35-5b43-4e1b-9d0b-2c1f4b8f2e11","machine_name":"PC","operating_system":"Windows 11","custom":"Desk","created":"2026-12-01T10:00:00","last_login":null}"""),
-            "/api/v1/users" => new(200, """[{"id":"6a0c7a35-5b43-4e1b-9d0b-2c1f4b8f2e11","machine_name":"PC","operating_system":"Windows 11","custom":"","created":"2026-12-01T10:00:00","last_login":"2026-12-02T08:30:00"}]"""),
-            "/api/v1/networks" => new(200, """[{"network_id":3,"ssid":"Home","bssid_whitelist":["aa:bb","cc:dd"]}]"""),
-            "/api/v1/connection" => new(200, """{"network":{"network_id":3,"ssid":"Home","bssid_whitelist":[]},"bss":{"bssid":"aa:bb","signal_strength":-61},"forwarding":true}"""),
+            "GET /api/v1/health" => new(200, """{"licensed":true}"""),
+            "GET /api/v1/license" => new(200, """{"licensed":true,"trusted_name":"DRX-0001","friendly_name":"Desk"}"""),
+            "GET /api/v1/session" => new(200, """{"id":"6a0c7a35-5b43-4e1b-9d0b-2c1f4b8f2e11","machine_name":"PC","operating_system":"Windows 11","custom":"Desk","created":"2026-12-01T10:00:00","last_login":null}"""),
+            "GET /api/v1/users" => new(200, """[{"id":"6a0c7a35-5b43-4e1b-9d0b-2c1f4b8f2e11","machine_name":"PC","operating_system":"Windows 11","custom":"","created":"2026-12-01T10:00:00","last_login":"2026-12-02T08:30:00"}]"""),
+            "GET /api/v1/networks" => new(200, """[{"network_id":3,"ssid":"Home","bssid_whitelist":["aa:bb","cc:dd"]}]"""),
+            "GET /api/v1/connection" => new(200, """{"network":{"network_id":3,"ssid":"Home","bssid_whitelist":[]},"bss":{"bssid":"aa:bb","signal_strength":-61},"forwarding":true}"""),
             _ => new(500),
         };
         var client = NewClient();

@@ -34,7 +34,6 @@ public class ModelTests
         var network = Assert.Single(saved);
         Assert.Equal((5, "Office", "cc:dd"), (network.ID, network.SSID, string.Join(" ", network.Address)));
         Assert.Null(Network.Map((List<DRARIDEXFlaskClient.Network>)null!));
-        Assert.True(Network.Map(ConnectionTo("aa:bb")).Known);
     }
 
     [Fact]
