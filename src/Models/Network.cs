@@ -91,7 +91,7 @@ public class Network
             Address = net.Address,
             Known = net.Known,
             SecurityType = net.SecurityType,
-            Name = net.Name,
+            Name = net.SSID,
             SingalStrength = net.SingalStrength,
             Metadata = new()
             {

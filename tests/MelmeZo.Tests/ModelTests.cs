@@ -47,7 +47,7 @@ public class ModelTests
 
         Network matched = Network.Map(ConnectionTo("aa:bc"), scanned);
 
-        Assert.Equal((3, "Home", "WPA2/PSK", -55, "true"), (matched.ID, matched.SSID, matched.SecurityType, matched.SingalStrength, matched.Metadata["forwarding"]));
+        Assert.Equal((3, "Home", "Home", "WPA2/PSK", -55, "true"), (matched.ID, matched.SSID, matched.Name, matched.SecurityType, matched.SingalStrength, matched.Metadata["forwarding"]));
         Assert.Null(Network.Map(ConnectionTo("ff:ff"), scanned));
         Assert.Null(Network.Map(new Connection { Bss = null }, scanned));
     }

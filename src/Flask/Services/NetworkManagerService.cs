@@ -151,6 +151,7 @@ namespace MelmeZo.Flask.Services
                     return false;
                 }
                 Log.Information("Connection was successful.");
+                deviceContextService.WifiStatus = WifiStatusEnum.Connected;
                 return true;
             }
             catch (ApiException e)
