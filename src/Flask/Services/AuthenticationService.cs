@@ -195,6 +195,8 @@ public partial class AuthenticationService : IAuthenticationService
             }
             catch
             {
+               deviceContextService.DevicePresent = false;
+               deviceContextService.NotificationEvent.Notify(NotificationLevel.Application, "Could not find a connected Draridex device.");
                return false;
             }
            
@@ -619,6 +621,7 @@ public partial class AuthenticationService : IAuthenticationService
             if (args.User == null || args.Password == null)
             {
                deviceContextService.NotificationEvent.Notify(NotificationLevel.Exception, "Tried to authenticate but username and/or password missing.");
+               break;
             }
             await Authenticate(args?.User?.UserName ?? string.Empty, args?.Password ?? string.Empty);
             break;
@@ -633,6 +636,7 @@ public partial class AuthenticationService : IAuthenticationService
             if (args.User == null || args.Password == null)
             {
                deviceContextService.NotificationEvent.Notify(NotificationLevel.Exception, "Tried to authenticate but username and/or password missing.");
+               break;
             }
             await RegisterUser(args?.User?.AuthToken ?? string.Empty, args?.Password ?? string.Empty, args?.User?.DeviceName ?? string.Empty);
             break;
