@@ -154,7 +154,7 @@ namespace MelmeZo.Flask.Services
                 deviceContextService.WifiStatus = WifiStatusEnum.Connected;
                 return true;
             }
-            catch (ApiException e)
+            catch (Exception e)
             {
                 Log.Error("There was a strange and unexpected error when attempting to connect to a network: " + e.ToString());
                 deviceContextService.CurrentNetwork = null;
@@ -357,7 +357,7 @@ namespace MelmeZo.Flask.Services
 
         /// <summary>
         /// This is async void because it is an event handler. The catch-all keeps any exception
-        /// from escaping onto the thread that raised the event, and such exceptions go unlogged.
+        /// from escaping onto the thread that raised the event, and logs it.
         /// </summary>
         private async void OnNetworkEvent(object? sender, NetworkEventArgs args)
         {
@@ -381,6 +381,7 @@ namespace MelmeZo.Flask.Services
                         if (args.Network == null)
                         {
                             deviceContextService.NotificationEvent.Notify(NotificationLevel.Exception, "Tried to connect to unknown network.");
+                            break;
                         }
                         await ConnectToNetwork(args.Network ?? new(), args.Password ?? string.Empty, args.Remember ?? false, false);
                         break;
@@ -388,6 +389,7 @@ namespace MelmeZo.Flask.Services
                         if (args.Network == null)
                         {
                             deviceContextService.NotificationEvent.Notify(NotificationLevel.Exception, "Tried to connect to unknown network.");
+                            break;
                         }
                         await ConnectToHiddenNetwork(args.Network ?? new(), args.Password ?? string.Empty, args.Remember ?? false);
                         break;
@@ -412,8 +414,9 @@ namespace MelmeZo.Flask.Services
                     default: break;
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                Log.Error("Handling the network event " + args.Action + " has failed: " + e.ToString());
             }
         }
 
