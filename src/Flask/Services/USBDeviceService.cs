@@ -54,11 +54,11 @@ namespace MelmeZo.Flask.Services
         public void DRARIDEXDeviceConnected()
         {
             Serilog.Log.Information("USB DETECTED");
-            // Set before the check below, so this method never raises CheckSetup.
-            DevicePresent = true;
+            // Set after the check below, so a newly seen device raises CheckSetup.
             if (!deviceContextService.DevicePresent && !DevicePresent) {
                 deviceContextService.AuthenticationEvent.CreateEvent(AuthenticationAction.CheckSetup);
             }
+            DevicePresent = true;
         }
 
         public async void DRARIDEXDeviceDisconnected()
