@@ -42,8 +42,9 @@ namespace MelmeZo
 
             WindowHelpers.PositionToCenterScreen(this);
             // The service keeps a reference to this window through the handler, so the window
-            // stays reachable from the service while subscribed.
+            // unsubscribes when it closes.
             this.deviceContextService.StateChangeEvent.StateChangeHandler += this.OnStateChange;
+            Closed += (_, _) => this.deviceContextService.StateChangeEvent.StateChangeHandler -= this.OnStateChange;
         }
 
         ~Preferences()
@@ -132,6 +133,7 @@ namespace MelmeZo
             if (!this.deviceContextService.DevicePresent)
             {
                 Close();
+                return;
             }
             if (args.Updated == StateUpdate.KnownNetworks && this.networksPreferencePage != null)
             {

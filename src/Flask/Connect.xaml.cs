@@ -29,14 +29,15 @@ public partial class Connect : Window
 
     // Register state change handlers
     this.deviceContextService.StateChangeEvent.StateChangeHandler += this.OnStateChanged;
+    Closed += (_, _) => this.deviceContextService.StateChangeEvent.StateChangeHandler -= this.OnStateChanged;
 
     // Roll the WifiAPs with some loading content
     this.WifiAPs.Items.Add(new Label() { Content = "Scanning for networks..." });
   }
 
   /// <summary>
-  /// Unhooking here only runs if the object is collected, which the handler reference may prevent
-  /// until it is removed in OnStateChanged.
+  /// The handler is also removed when the window closes or in OnStateChanged, so the object can be
+  /// collected.
   /// </summary>
   ~Connect()
   {
