@@ -14,10 +14,10 @@ namespace MelmeZo.Components
         /// </summary>
         public Models.Network network { set {
                 // The property is write-only: each assignment overwrites the labels, and a null
-                // value throws.
-                this.InRangeLabel.Text = value.SSID;
+                // value throws. A network is in range when it has a signal reading.
+                this.InRangeLabel.Text = value.SingalStrength > -100 ? "Yes" : "No";
                 this.DateAddedLabel.Text = value.SSID;
-                this.SecurityLabel.Text = value.SSID;
+                this.SecurityLabel.Text = value.SecurityType;
             } }
 
         public SavedNetworkDetails()

@@ -23,9 +23,8 @@ public class ConnectedConverter : IValueConverter
 
     public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
     {
-        // Only the exact lowercase text "true" matches; a boxed bool gives "True" and falls
-        // through to OffBrush.
-        if (value.ToString() == "true")
+        // A boxed true or the exact lowercase text "true" matches.
+        if (value is true || value.ToString() == "true")
         {
             return OnBrush;
         }

@@ -19,7 +19,7 @@ class LastChekConverter : JsonConverter<uint>
 
         if (reader.TokenType == JsonTokenType.String)
         {
-            return 0;
+            return uint.TryParse(reader.GetString(), out uint parsed) ? parsed : 0;
         }
 
         // Handle bool, null or any other kinds of tokens.
@@ -28,7 +28,7 @@ class LastChekConverter : JsonConverter<uint>
 
     public override void Write(Utf8JsonWriter writer, uint value, JsonSerializerOptions options)
     {
-        // Written as a string, which Read turns back into 0.
+        // Written as a string, which Read parses back.
         writer.WriteStringValue(value.ToString());
     }
 }

@@ -83,4 +83,12 @@ public class ModelTests
         var alert = JsonSerializer.Deserialize<List<WSAlert>>("""[{"code":15,"timestamp":"2026-12-14T10:00:00","message":"denied"}]""")!.First();
         Assert.Equal((15, "denied"), (alert.Code, alert.Message));
     }
+
+    [Fact]
+    public void LastChekConverterReadsBackWhatItWrites()
+    {
+        var options = new JsonSerializerOptions { Converters = { new MelmeZo.Helpers.LastChekConverter() } };
+
+        Assert.Equal(1734170400u, JsonSerializer.Deserialize<uint>(JsonSerializer.Serialize(1734170400u, options), options));
+    }
 }
