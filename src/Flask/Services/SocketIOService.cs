@@ -75,6 +75,7 @@ namespace MelmeZo.Flask.Services
             }
             catch (Exception e)
             {
+                Serilog.Log.Error("Failed to set up the device's socket: " + e.ToString());
                 return;
             }
 
@@ -82,11 +83,11 @@ namespace MelmeZo.Flask.Services
 
         /// <summary>
         /// Runs only when the finalizer does. If the constructor threw before assignment, socketIO
-        /// is still null here.
+        /// is still null here and nothing is disposed.
         /// </summary>
         ~SocketIOService()
         {
-            socketIO.Dispose();
+            socketIO?.Dispose();
         }
 
         private void SocketIO_OnPing(object? sender, EventArgs e)
@@ -292,11 +293,11 @@ namespace MelmeZo.Flask.Services
 
         public void Connect()
         {
-            // Skips the call while connected. ConnectAsync is not awaited, so its failures are not
-            // observed here.
+            // Skips the call while connected, or when the constructor failed to build the socket.
+            // ConnectAsync is not awaited, so its failures are not observed here.
             if (!connected)
             {
-                socketIO.ConnectAsync();
+                socketIO?.ConnectAsync();
             }
         }
 

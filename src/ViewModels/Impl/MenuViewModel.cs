@@ -241,7 +241,7 @@ namespace MelmeZo.ViewModels.Impl
 
         /// <summary>
         /// The menu order is About, Settings, separator, exactly one status item (Not Present, Sign
-        /// Out or Sign In), separator, Quit.
+        /// Out, Sign In or Register Device), separator, Quit.
         /// </summary>
         private void AddStandardItems()
         {
@@ -259,7 +259,7 @@ namespace MelmeZo.ViewModels.Impl
             else if (isAuthenticated)
             {
                 this.contextMenu.Items.Add(standardItems[SignOut]);
-            }else if (!isAuthenticated)
+            }else if (!isAuthenticated && !deviceNotActivated)
             {
                 this.contextMenu.Items.Add(standardItems[SignIn]);
             }else if (deviceNotActivated)

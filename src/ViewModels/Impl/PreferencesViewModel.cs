@@ -14,10 +14,9 @@ internal class PreferencesViewModel : IPreferencesViewModel
     public IList<Network> KnownNetworks => deviceContextService.KnownNetworks;
 
     /// <summary>
-    /// Built fresh on every read from all visible networks, not only known ones, so callers get a
-    /// new list each time.
+    /// Built fresh on every read from the known networks, so callers get a new list each time.
     /// </summary>
-    public IList<string> KnownSSIDs => deviceContextService.Networks.Select(network => network.SSID).ToList();
+    public IList<string> KnownSSIDs => deviceContextService.KnownNetworks.Select(network => network.SSID).ToList();
 
     public License License => deviceContextService.License;
 
