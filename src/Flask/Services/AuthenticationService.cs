@@ -108,7 +108,7 @@ public partial class AuthenticationService : IAuthenticationService
 
 
       }
-      catch (ApiException e)
+      catch (Exception e)
       {
          Log.Error("Failed to authenticate user: " + e.ToString());
          deviceContextService.User = null;
@@ -285,7 +285,7 @@ public partial class AuthenticationService : IAuthenticationService
             }
          }
       }
-      catch (ApiException e)
+      catch (Exception e)
       {
          Log.Error("There was an unexpected error signing out the user. Perhaps there are auth problems. Message: " + e.ToString());
          deviceContextService.NotificationEvent.Notify(NotificationLevel.Application, "Failed to sign out of your Draridex device.");
@@ -321,7 +321,7 @@ public partial class AuthenticationService : IAuthenticationService
 
         
       }
-      catch (ApiException e)
+      catch (Exception e)
       {
          Log.Error("Retrieving current user failed. Message: " + e.ToString());
          return null;
@@ -370,7 +370,7 @@ public partial class AuthenticationService : IAuthenticationService
 
          
       }
-      catch (ApiException e)
+      catch (Exception e)
       {
          Log.Error("Failed to fetch the list of users with message:" + e.ToString());
          return new List<UserInfo>();
@@ -501,7 +501,7 @@ public partial class AuthenticationService : IAuthenticationService
            
          
       }
-      catch (ApiException e)
+      catch (Exception e)
       {
          Log.Error("Failed to register new user with message: " + e.ToString());
          deviceContextService.User = null;
@@ -530,7 +530,7 @@ public partial class AuthenticationService : IAuthenticationService
 
          
       }
-      catch (ApiException e)
+      catch (Exception e)
       {
          Log.Error("Deleting the user has failed with the message: " + e.ToString());
          deviceContextService.NotificationEvent.Notify(NotificationLevel.Application, "Unable to sign in to this Draridex device. Make sure your token is entered correctly.");
@@ -556,7 +556,7 @@ public partial class AuthenticationService : IAuthenticationService
           
         
       }
-      catch (ApiException e)
+      catch (Exception e)
       {
          Log.Error("Automatic factory reset has failed with the error message: " + e.ToString());
          deviceContextService.NotificationEvent.Notify(NotificationLevel.Application, "Factory reset has failed.");
@@ -586,7 +586,7 @@ public partial class AuthenticationService : IAuthenticationService
 
 
       }
-      catch (ApiException e)
+      catch (Exception e)
       {
          Log.Error("Manual factory reset has failed with the error message: " + e.ToString());
          deviceContextService.NotificationEvent.Notify(NotificationLevel.Application, "Factory reset has failed. Please make sure your reset token is valid.");
