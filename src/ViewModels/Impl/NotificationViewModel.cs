@@ -96,7 +96,6 @@ public class NotificationViewModel : INotificationViewModel
             if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
             {
                 // hack because of this: https://github.com/dotnet/corefx/issues/10361
-                url = url.Replace("&", "^&");
                 Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
             }
             else if (RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
