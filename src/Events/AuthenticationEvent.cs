@@ -65,7 +65,7 @@ namespace MelmeZo.Events
             }
         }
 
-        public void OnAuthenticationEvent(object? souce, AuthenticationEventArgs args)
+        public void OnAuthenticationEvent(object? source, AuthenticationEventArgs args)
         {
 
         }

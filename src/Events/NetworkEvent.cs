@@ -63,7 +63,7 @@ namespace MelmeZo.Events
             }
         }
 
-        public void OnNetworkEvent(object? souce, NetworkEventArgs args)
+        public void OnNetworkEvent(object? source, NetworkEventArgs args)
         {
 
         }

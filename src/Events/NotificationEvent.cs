@@ -15,10 +15,10 @@ namespace MelmeZo.Events
 
         private readonly Dispatcher dispatcher;
 
-        public NotificationEvent(Dispatcher distpatcher)
+        public NotificationEvent(Dispatcher dispatcher)
         {
             this.NotificationHandler += OnNotification;
-            dispatcher = distpatcher;
+            this.dispatcher = dispatcher;
         }
 
         public void Notify(Config.NotificationLevel level, string message)
@@ -59,7 +59,7 @@ namespace MelmeZo.Events
             }
         }
 
-        public void OnNotification(object? souce, NotificationArgs args)
+        public void OnNotification(object? source, NotificationArgs args)
         {
 
         }

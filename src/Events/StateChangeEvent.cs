@@ -57,7 +57,7 @@ namespace MelmeZo.Events
             }
         }
 
-        public void OnStateChange(object? souce, StateChangeArgs args)
+        public void OnStateChange(object? source, StateChangeArgs args)
         {
 
         }

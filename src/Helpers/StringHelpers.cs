@@ -72,9 +72,9 @@ namespace MelmeZo.Helpers
         /// Accepts 1 to 45 characters: a letter or digit first, then letters, digits, _ - @ . or
         /// space, and the last character may not be one of those symbols or a space.
         /// </summary>
-        public static bool IsValidDeviceName(this string email)
+        public static bool IsValidDeviceName(this string deviceName)
         {
-            if (String.IsNullOrWhiteSpace(email))
+            if (String.IsNullOrWhiteSpace(deviceName))
             {
                 return false;
             }
@@ -83,7 +83,7 @@ namespace MelmeZo.Helpers
             // starts with a-z0-9, then a-z0-9_-@. and spaces (last character not _-@. or space, not too long)
             try
             {
-                return Regex.IsMatch(email,
+                return Regex.IsMatch(deviceName,
                     @"^[a-zA-Z0-9]([a-zA-Z0-9_\-@. ]){0,44}(?<![_\-@. ])$",
                     RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250));
             }

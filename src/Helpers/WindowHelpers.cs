@@ -30,7 +30,7 @@ public static class WindowHelpers
   {
     try
     {
-      return (Window?)Application.Current.Windows.OfType<T>().First();
+      return Application.Current.Windows.OfType<T>().First();
     }
     catch
     {
@@ -60,10 +60,10 @@ public static class WindowHelpers
     Rect workArea = SystemParameters.WorkArea;
 
     double centerScreenLeft = workArea.Width / 2;
-    double centerScreenYop = workArea.Height / 2;
+    double centerScreenTop = workArea.Height / 2;
 
     double left = centerScreenLeft - (window.Width / 2);
-    double top = centerScreenYop - (window.Height / 2);
+    double top = centerScreenTop - (window.Height / 2);
 
     window.Left = left;
     window.Top = top;

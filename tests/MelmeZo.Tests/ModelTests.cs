@@ -57,9 +57,9 @@ public class ModelTests
     {
         var rows = new List<VisibleAP>
         {
-            new() { Ssid = "Home", Bssid = "aa:bb", SignalStrengh = -70, SecurityMode = "passkey" },
-            new() { Ssid = "Cafe", Bssid = "11:11", SignalStrengh = -80, SecurityMode = "open" },
-            new() { Ssid = "Home", Bssid = "aa:bc", SignalStrengh = -50, SecurityMode = "passkey" },
+            new() { Ssid = "Home", Bssid = "aa:bb", SignalStrength = -70, SecurityMode = "passkey" },
+            new() { Ssid = "Cafe", Bssid = "11:11", SignalStrength = -80, SecurityMode = "open" },
+            new() { Ssid = "Home", Bssid = "aa:bc", SignalStrength = -50, SecurityMode = "passkey" },
         };
 
         var aps = AccessPoint.Map(rows);
@@ -78,16 +78,16 @@ public class ModelTests
 
         var scan = JsonSerializer.Deserialize<List<WSVisibleAp>>("""[{"timestamp":"2026-12-14T10:00:00","visible_aps":[{"ssid":"Home","bssid":"aa:bb","signal_strength":-58,"security_mode":"passkey"}]}]""")!.First();
         var ap = Assert.Single(scan.VisibleAps);
-        Assert.Equal(("Home", "aa:bb", -58, "passkey"), (ap.Ssid, ap.Bssid, ap.SignalStrengh, ap.SecurityMode));
+        Assert.Equal(("Home", "aa:bb", -58, "passkey"), (ap.Ssid, ap.Bssid, ap.SignalStrength, ap.SecurityMode));
 
         var alert = JsonSerializer.Deserialize<List<WSAlert>>("""[{"code":15,"timestamp":"2026-12-14T10:00:00","message":"denied"}]""")!.First();
         Assert.Equal((15, "denied"), (alert.Code, alert.Message));
     }
 
     [Fact]
-    public void LastChekConverterReadsBackWhatItWrites()
+    public void LastCheckConverterReadsBackWhatItWrites()
     {
-        var options = new JsonSerializerOptions { Converters = { new MelmeZo.Helpers.LastChekConverter() } };
+        var options = new JsonSerializerOptions { Converters = { new MelmeZo.Helpers.LastCheckConverter() } };
 
         Assert.Equal(1734170400u, JsonSerializer.Deserialize<uint>(JsonSerializer.Serialize(1734170400u, options), options));
     }

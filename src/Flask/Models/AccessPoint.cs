@@ -32,14 +32,14 @@ namespace MelmeZo.Flask.Models
                 // A BSSID repeated under the same SSID makes Dictionary.Add throw.
                 if (retAPs.TryGetValue(ap.Ssid, out AccessPoint? retAP))
                 {
-                    retAP.Bssid_strengths.Add(ap.Bssid, ap.SignalStrengh);
+                    retAP.Bssid_strengths.Add(ap.Bssid, ap.SignalStrength);
                 }
                 else
                 {
                     AccessPoint access = new AccessPoint()
                     {
                         Ssid = ap.Ssid,
-                        Bssid_strengths = new Dictionary<string, int> { { ap.Bssid, ap.SignalStrengh } },
+                        Bssid_strengths = new Dictionary<string, int> { { ap.Bssid, ap.SignalStrength } },
                         SecurityType = ap.SecurityMode == "passkey" ? DRARIDEXFlaskClient.VisibleAPSecurity_mode.Passkey : DRARIDEXFlaskClient.VisibleAPSecurity_mode.Open,
                     };
                     retAPs.Add(ap.Ssid, access);

@@ -12,7 +12,7 @@ namespace MelmeZo.Flask.Models
         public string Bssid { get; set; } = string.Empty;
 
         [JsonPropertyName("signal_strength")]
-        public int SignalStrengh { get; set; } = -90;
+        public int SignalStrength { get; set; } = -90;
 
         [JsonPropertyName("security_mode")]
         public string SecurityMode { get; set; } = string.Empty;

@@ -7,7 +7,7 @@ namespace MelmeZo.Helpers;
 /// <summary>
 /// Reads a uint from JSON leniently; anything unreadable becomes 0.
 /// </summary>
-class LastChekConverter : JsonConverter<uint>
+class LastCheckConverter : JsonConverter<uint>
 {
     public override uint Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options)
     {           
