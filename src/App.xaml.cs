@@ -116,28 +116,28 @@ namespace MelmeZo
                     deviceContextService.NetworkEvent.CreateEvent(NetworkAction.GetCurrent);
                 }
 
-                Window? isWindowOpen = WindowHelpers.IsWindowOpen<MenuWindow>();
+                Window? openWindow = WindowHelpers.IsWindowOpen<MenuWindow>();
 
-                if (isWindowOpen != null)
+                if (openWindow != null)
                 {
                     // An automatic open never hides the menu; it only shows or re-activates it.
-                    if (!automatically && isWindowOpen.IsVisible)
+                    if (!automatically && openWindow.IsVisible)
                     {
-                        isWindowOpen.Hide();   
+                        openWindow.Hide();   
                     }
                     else
                     {
                         // The window may only be hidden, so it is made visible rather than
                         // recreated.
-                        isWindowOpen.Visibility = Visibility.Visible;
-                        isWindowOpen.Activate();
+                        openWindow.Visibility = Visibility.Visible;
+                        openWindow.Activate();
                     }
                 }
                 else
                 {
-                    MenuWindow info = new MenuWindow(deviceContextService);
-                    info.Show();
-                    info.Activate();
+                    MenuWindow menuWindow = new MenuWindow(deviceContextService);
+                    menuWindow.Show();
+                    menuWindow.Activate();
                 }
             }
         }

@@ -295,19 +295,19 @@ namespace MelmeZo
         {
             // An already open Preferences window is reused and brought to the front rather than
             // opening a second one.
-            Window s = WindowHelpers.IsWindowOpen<Preferences>();
-            if (s != null)
+            Window openWindow = WindowHelpers.IsWindowOpen<Preferences>();
+            if (openWindow != null)
             {
-                s.Activate();
-                s.WindowState = WindowState.Normal;
-                s.Topmost = true;
+                openWindow.Activate();
+                openWindow.WindowState = WindowState.Normal;
+                openWindow.Topmost = true;
             }
             else
             {
-                Preferences m = new Preferences(deviceContextService);
-                m.Name = "Preferences";
+                Preferences preferencesWindow = new Preferences(deviceContextService);
+                preferencesWindow.Name = "Preferences";
                 // The new window becomes the application's MainWindow before it is shown.
-                Application.Current.MainWindow = m;
+                Application.Current.MainWindow = preferencesWindow;
                 Application.Current.MainWindow.Show();
             }
         }
@@ -322,34 +322,34 @@ namespace MelmeZo
 
         private void SignInButton_Click(object sender, RoutedEventArgs e)
         {
-            Window y = WindowHelpers.IsWindowOpen<LoginUser>();
-            if (y != null)
+            Window openWindow = WindowHelpers.IsWindowOpen<LoginUser>();
+            if (openWindow != null)
             {
-                Application.Current.MainWindow = y;
+                Application.Current.MainWindow = openWindow;
                 Application.Current.MainWindow.Activate();
                 Application.Current.MainWindow.Topmost = true;
             }
             else
             {
-                var m = new LoginUser(deviceContextService);
-                Application.Current.MainWindow = m;
+                var loginWindow = new LoginUser(deviceContextService);
+                Application.Current.MainWindow = loginWindow;
                 Application.Current.MainWindow.Show();
             }
         }
 
         private void ActivateButton_Click(object sender, RoutedEventArgs e)
         {
-            Window y = WindowHelpers.IsWindowOpen<ActivateDevice>();
-            if (y != null)
+            Window openWindow = WindowHelpers.IsWindowOpen<ActivateDevice>();
+            if (openWindow != null)
             {
-                Application.Current.MainWindow = y;
+                Application.Current.MainWindow = openWindow;
                 Application.Current.MainWindow.Activate();
                 Application.Current.MainWindow.Topmost = true;
             }
             else
             {
-                var m = new ActivateDevice(deviceContextService);
-                Application.Current.MainWindow = m;
+                var activateWindow = new ActivateDevice(deviceContextService);
+                Application.Current.MainWindow = activateWindow;
                 Application.Current.MainWindow.Show();
             }
         }

@@ -52,8 +52,8 @@ namespace MelmeZo
 
         private void ForgetNetwork(object sender, RoutedEventArgs e)
         {
-            Point sizeOfWindowForDialog = WindowHelpers.CenterPoint(Window.GetWindow(this));
-            ReusableDialog dialog = new ReusableDialog(sizeOfWindowForDialog.X, sizeOfWindowForDialog.Y);
+            Point windowCenter = WindowHelpers.CenterPoint(Window.GetWindow(this));
+            ReusableDialog dialog = new ReusableDialog(windowCenter.X, windowCenter.Y);
             dialog
                 .SetHeader("Forget Network")
                 .SetSubheader("Are you sure you want to forget this network?")

@@ -31,8 +31,7 @@ namespace MelmeZo
             {
                 return;
             }
-            var preferencesViewModel = (IPreferencesViewModel)DataContext;
-            this.preferencesViewModel = preferencesViewModel;
+            this.preferencesViewModel = (IPreferencesViewModel)DataContext;
            
             this.UpdateUserList();
         }
@@ -48,7 +47,7 @@ namespace MelmeZo
             {
                 // The Delete button is hidden for the current user, so only other users can be
                 // removed. Its Tag carries the user ID that the click handler reads back.
-                CardExpander networkCard = new CardExpander()
+                CardExpander userCard = new CardExpander()
                 {
                     Header = user.Nickname,
                     Icon = SymbolRegular.Person24,
@@ -70,9 +69,9 @@ namespace MelmeZo
                     }
                 };
 
-                ((Button)((CardExpander) networkCard).HeaderContent).Click += ForgetNetwork;
+                ((Button)userCard.HeaderContent).Click += ForgetUser;
 
-                this.UserListView.Children.Add(networkCard);
+                this.UserListView.Children.Add(userCard);
             });
         }
 
@@ -81,7 +80,7 @@ namespace MelmeZo
         /// is stored in the button's Tag. Nothing happens if the dialog is cancelled or the Tag is
         /// not a string.
         /// </summary>
-        private void ForgetNetwork(object sender, RoutedEventArgs e)
+        private void ForgetUser(object sender, RoutedEventArgs e)
         {
             var currentCenter = WindowHelpers.CenterPoint(Window.GetWindow(this));
             var result = new ReusableDialog(currentCenter.X, currentCenter.Y).SetHeader("Forget Network").SetSubheader("Are you sure you want to forget this user?").SetConfirmButtonTitle("Forget").SetCancelButtonTitle("Cancel").ShowDialog();
@@ -91,10 +90,10 @@ namespace MelmeZo
                 var button = sender as Button;
                 if (button != null)
                 {
-                    var networkId = button.Tag as string;
-                    if (networkId != null)
+                    var userId = button.Tag as string;
+                    if (userId != null)
                     {
-                        this.preferencesViewModel.DeleteUser(networkId);
+                        this.preferencesViewModel.DeleteUser(userId);
                     }
                 }
             }

@@ -65,11 +65,11 @@ namespace MelmeZo.Components
         private void TokenField_TextChanged(object sender, TextChangedEventArgs e)
         {
             // Only TokenField raises this event, so the sender is that field.
-            WPFUI.Controls.TextBox EvtArg = (sender as WPFUI.Controls.TextBox);
+            WPFUI.Controls.TextBox tokenField = (sender as WPFUI.Controls.TextBox);
 
             // Whitespace is stripped before the length check, so pasted spaces or line breaks
             // neither count nor end up in the token.
-            ResetToken = StringHelpers.RemoveWhitespace(EvtArg.Text);
+            ResetToken = StringHelpers.RemoveWhitespace(tokenField.Text);
             // Confirm is enabled only at seven or more characters.
             ConfirmButton.IsEnabled = ResetToken.Length > 6;
         }

@@ -53,12 +53,12 @@ public partial class NetworkItem : UserControl
 
         // Forget is offered only for known networks, and the menu gets Disconnect for the current
         // network and Connect for any other, never both.
-        ContextMenu network_ContextMenu = new();
+        ContextMenu networkContextMenu = new();
 
-        MenuItem menuItem1 = new();
-        menuItem1.Header = "Forget";
-        menuItem1.Icon = SymbolRegular.Delete24;
-        menuItem1.Click += (sender, e) =>
+        MenuItem forgetItem = new();
+        forgetItem.Header = "Forget";
+        forgetItem.Icon = SymbolRegular.Delete24;
+        forgetItem.Click += (sender, e) =>
         {
             deviceContextService.NetworkEvent.CreateEvent(NetworkAction.Forget, network);
             var menuWindow = WindowHelpers.IsWindowOpen<MenuWindow>();
@@ -68,18 +68,18 @@ public partial class NetworkItem : UserControl
             }
         };
         
-        MenuItem menuItem2 = new();
-        menuItem2.Header = "Disconnect";
-        menuItem2.Icon = SymbolRegular.DismissCircle24;
-        menuItem2.Click += (sender, e) =>
+        MenuItem disconnectItem = new();
+        disconnectItem.Header = "Disconnect";
+        disconnectItem.Icon = SymbolRegular.DismissCircle24;
+        disconnectItem.Click += (sender, e) =>
         {
             deviceContextService.NetworkEvent.CreateEvent(NetworkAction.Disconnect, network);
         };
 
-        MenuItem menuItem = new();
-        menuItem.Header = "Connect";
-        menuItem.Icon = SymbolRegular.Wifi124;
-        menuItem.Click += (sender, e) =>
+        MenuItem connectItem = new();
+        connectItem.Header = "Connect";
+        connectItem.Icon = SymbolRegular.Wifi124;
+        connectItem.Click += (sender, e) =>
         {
             // Known networks connect without a password even when secured; only unknown networks
             // whose security type contains "WPA" prompt for one.
@@ -99,20 +99,20 @@ public partial class NetworkItem : UserControl
 
         if (network.Known)
         {
-            network_ContextMenu.Items.Add(menuItem1);
+            networkContextMenu.Items.Add(forgetItem);
         }
 
         if (deviceContextService.CurrentNetwork is not null &&
             deviceContextService.CurrentNetwork.SSID == network.SSID)
         {
-            network_ContextMenu.Items.Add(menuItem2);
+            networkContextMenu.Items.Add(disconnectItem);
         }
         else
         {
-            network_ContextMenu.Items.Add(menuItem);
+            networkContextMenu.Items.Add(connectItem);
         }
 
-        NetworkCard.ContextMenu = network_ContextMenu;
+        NetworkCard.ContextMenu = networkContextMenu;
 
         // A left click on the current network disconnects, unlike the context menu where Forget or
         // Disconnect must be chosen.
@@ -145,17 +145,17 @@ public partial class NetworkItem : UserControl
     /// </summary>
     SymbolRegular GetWifiSymbol()
     {
-        var num = network.SingalStrength;
+        var signalStrength = network.SingalStrength;
 
-        if (num > -65)
+        if (signalStrength > -65)
         {
             return SymbolRegular.Wifi124;
         }
-        else if (num > -75)
+        else if (signalStrength > -75)
         {
             return SymbolRegular.Wifi224;
         }
-        else if (num > -85)
+        else if (signalStrength > -85)
         {
             return SymbolRegular.Wifi324;
         }
