@@ -35,7 +35,7 @@ namespace MelmeZo
             // The Mica backdrop is applied before InitializeComponent, so the window is created
             // with it rather than switching after the content loads.
             WPFUI.Appearance.Background.Apply(
-                    (Window)this,
+                    this,
                     WPFUI.Appearance.BackgroundType.Mica,
                     true
                 );
@@ -53,7 +53,7 @@ namespace MelmeZo
             // backdrop can follow system theme changes.
             this.Loaded += (_sender, _args) =>
                 WPFUI.Appearance.Watcher.Watch(
-                    (Window)this,
+                    this,
                     WPFUI.Appearance.BackgroundType.Mica,
                     true,
                     true
@@ -248,7 +248,7 @@ namespace MelmeZo
             if (availableNetworks.Count > 0) { 
                 WifiAPs.Items.Add(new TextBlock { Text = "Available", FontSize = 14, FontWeight = FontWeights.DemiBold, Margin = new Thickness(0,8,0,8) });
                 foreach (var net in availableNetworks) WifiAPs.Items.Add(net);
-            };
+            }
 
             WifiAPs.Items.Add(new Hyperlink
             {
@@ -360,7 +360,7 @@ namespace MelmeZo
             var hiddenNetworkOpen = hiddenNetwork.ShowDialog();
             // ShowDialog returns a nullable bool. The connection goes ahead only when it is true,
             // so a dialog that is cancelled or closed does nothing.
-            if (hiddenNetworkOpen != null && (bool)hiddenNetworkOpen == true)
+            if (hiddenNetworkOpen == true)
             {
                 var hiddenNetworkData = new Network()
                 {

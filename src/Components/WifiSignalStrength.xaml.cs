@@ -13,7 +13,7 @@ public partial class WifiSignalStrength : UserControl
     /// </summary>
     public static readonly DependencyProperty QualityRateValueProperty =
     DependencyProperty.Register(nameof(QualityRateValue), typeof(int),
-        typeof(WifiSignalStrength), new UIPropertyMetadata((int)1));
+        typeof(WifiSignalStrength), new UIPropertyMetadata(1));
     
     /// <summary>
     /// Connection state is kept as the string "false" or "true" rather than a bool.

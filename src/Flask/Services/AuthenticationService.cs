@@ -220,7 +220,7 @@ public partial class AuthenticationService : IAuthenticationService
 
                Log.Information("A user is now signed in. Activated switching to true.");
 
-               deviceContextService.ActivatedState = ActivatedEnum.True;;
+               deviceContextService.ActivatedState = ActivatedEnum.True;
                return true;
 
             }

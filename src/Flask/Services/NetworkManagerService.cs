@@ -195,7 +195,7 @@ namespace MelmeZo.Flask.Services
             {
                 Log.Information("Enabling system Wi-Fi...");
 
-                var access = await Radio.RequestAccessAsync();
+                await Radio.RequestAccessAsync();
                 var radios = await Radio.GetRadiosAsync();
 
                 // Every Wi-Fi radio the system reports is switched, not just the first one found.
@@ -219,7 +219,7 @@ namespace MelmeZo.Flask.Services
             {
                 Log.Information("Disabling system Wi-Fi...");
 
-                var access = await Radio.RequestAccessAsync();
+                await Radio.RequestAccessAsync();
                 var radios = await Radio.GetRadiosAsync();
 
                 foreach (var radio in radios)

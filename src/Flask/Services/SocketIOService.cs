@@ -59,11 +59,9 @@ namespace MelmeZo.Flask.Services
 
                 // Seconds since the Unix epoch, encoded by Yeast into the "t" query value sent
                 // with the handshake.
-                long? tv = DateTimeOffset.Now.ToUnixTimeSeconds();
-
                 socketIO.Options.Query = new List<KeyValuePair<string, string>>()
                 {
-                    new KeyValuePair<string, string>("t", Yeast.Yeast.Encode(tv.Value))
+                    new KeyValuePair<string, string>("t", Yeast.Yeast.Encode(DateTimeOffset.Now.ToUnixTimeSeconds()))
                 };
 
                 socketIO.OnConnected += OnConnected;

@@ -25,8 +25,7 @@ namespace MelmeZo.Flask.Services
 
             // Presence is seeded once at startup. After that, only WMI device-change events update
             // it.
-            bool check = CheckIfPresent();
-            deviceContextService.DevicePresent = check;
+            deviceContextService.DevicePresent = CheckIfPresent();
 
             wqlEventQuery = new WqlEventQuery("SELECT * FROM Win32_DeviceChangeEvent");
             // WMI polls for device changes no more often than once per second.

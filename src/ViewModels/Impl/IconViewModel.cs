@@ -96,7 +96,7 @@ namespace MelmeZo.ViewModels.Impl
                 }
                 else
                 {
-                    this.bitmapImage = this.bitmapImage = new BitmapImage(new Uri("pack://application:,,,./Assets/corner.ico"));
+                    this.bitmapImage = new BitmapImage(new Uri("pack://application:,,,./Assets/corner.ico"));
                 }
 
             }

@@ -39,7 +39,7 @@ public class NotificationViewModel : INotificationViewModel
 
         // A fresh TaskbarIcon is used when the application resource "DraridexIcon" is not found, so
         // later calls never see a null icon.
-        this.taskbarIcon = ResourceHelper.GetIcon(Application.Current) ?? new TaskbarIcon();;
+        this.taskbarIcon = ResourceHelper.GetIcon(Application.Current) ?? new TaskbarIcon();
         this.notification = new Notification();
 
         // The icon asks this callback for the popup position instead of using its default
