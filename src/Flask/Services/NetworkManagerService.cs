@@ -142,7 +142,7 @@ namespace MelmeZo.Flask.Services
                     if (!network.Known)
                     {
                         // This looks the network up by SSID through a fresh known-networks
-                        // request, not by the ID assigned on line 80.
+                        // request, not by the ID assigned above.
                         await ForgetKnownNetwork(network.SSID);
                     }
                     deviceContextService.NotificationEvent.Notify(NotificationLevel.Application, "Failed to connect to " + network.SSID);
@@ -272,7 +272,7 @@ namespace MelmeZo.Flask.Services
                 Log.Information("Getting known networks in order to forget " + SSID);
                 var knownNetworks = await GetKnownNetworks();
                 // The first saved network with a matching SSID wins. An ID below zero is treated
-                // as "not saved", matching the -1 written on line 243.
+                // as "not saved", matching the -1 that an unsaved network carries.
                 var network = knownNetworks?.Where(net => net.SSID == SSID).FirstOrDefault();
                 if (network != null && network.ID >= 0)
                 {
