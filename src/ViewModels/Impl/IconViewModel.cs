@@ -50,14 +50,14 @@ namespace MelmeZo.ViewModels.Impl
                         // If no current network is known, the previous image stays in place.
                         if(this.deviceContextService.CurrentNetwork != null)
                         {
-                            int singalStrength = this.deviceContextService.CurrentNetwork.SingalStrength;
+                            int signalStrength = this.deviceContextService.CurrentNetwork.SingalStrength;
                             // For example, -60 shows strong, -70 shows medium, and -80 or lower
                             // shows low. A value exactly on a boundary falls into the lower tier.
-                            if (singalStrength > -65)
+                            if (signalStrength > -65)
                             {
                                 this.bitmapImage = new BitmapImage(new Uri("pack://application:,,,./Assets/strong-signal.ico"));
                             }
-                            else if (singalStrength > -80)
+                            else if (signalStrength > -80)
                             {
                                 this.bitmapImage = new BitmapImage(new Uri("pack://application:,,,./Assets/med-signal.ico"));
                             }
