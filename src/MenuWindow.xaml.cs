@@ -357,10 +357,10 @@ namespace MelmeZo
         private void HiddenNetwork_Click()
         {
             HiddenNetwork hiddenNetwork = new HiddenNetwork();
-            var hiddenNetworkOpen = hiddenNetwork.ShowDialog();
+            var dialogResponse = hiddenNetwork.ShowDialog();
             // ShowDialog returns a nullable bool. The connection goes ahead only when it is true,
             // so a dialog that is cancelled or closed does nothing.
-            if (hiddenNetworkOpen == true)
+            if (dialogResponse == true)
             {
                 var hiddenNetworkData = new Network()
                 {
